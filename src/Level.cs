@@ -81,12 +81,15 @@ namespace BitcoinTycoon
 
         public override void Update(float dt)
         {
+            // taken before the menus update, so the press that closes a menu is not read again below
+            bool menu_open = menu.visible || about.active;
+
             menu.Update(dt);
             about.Update(dt);
 
             // allow inputs when no visible menus
 
-            if (!menu.visible && !about.active)
+            if (!menu_open)
             {
                 UpdateInputs(dt);
             }

@@ -43,7 +43,7 @@ namespace BitcoinTycoon
         // colour not required anymore since there's already a transparent value by default, but I set it
         // anyway.
 
-        public Text(string text, Vector2 position, SpriteFont font, TextAlign align)
+        public Text(string text, Vector2 position, SpriteFont font, TextAlign align = TextAlign.Left)
         {
             this.text = text;
             this.position = position;
