@@ -18,14 +18,13 @@ mkdir -p .tools
 ln -sf "$(command -v ffmpeg)" .tools/mgcb-ffmpeg
 ln -sf "$(command -v ffprobe)" .tools/mgcb-ffprobe
 export PATH="$PWD/.tools:$PATH"
-# OpenAL Soft's null device, for machines with no sound device.
-export ALSOFT_DRIVERS=${ALSOFT_DRIVERS:-null}
+# OpenAL Soft's null device stands in for a sound device in the tests and where there is none.
+if [ "${1:-test}" = test ] || [ ! -d /dev/snd ]; then export ALSOFT_DRIVERS=null; fi
 
 display() { if [ -n "${DISPLAY:-}" ]; then "$@"; else xvfb-run -a -s "-screen 0 1280x720x24" "$@"; fi; }
 
 case "${1:-test}" in
     test)
-        dotnet tool restore >/dev/null
         display dotnet test tests/Tests.csproj ;;
     start)
         dotnet build src/Game.csproj -v q -nologo
