@@ -121,7 +121,7 @@ namespace BitcoinTycoon.Tests
                 VirtualPad.Stick("Right", 0, 0);
                 var scrolled = offset();
                 Assert.True(scrolled.X < -20 && scrolled.Y == 0, scrolled.ToString());
-                VirtualPad.Hold("DPadUp", 200);
+                play.Press("DPadUp", 200);
                 Assert.True(offset().Y > 20);
 
                 // Near the border the view follows the cursor.

@@ -130,23 +130,35 @@ namespace BitcoinTycoon.Tests
                 if (DateTime.Now > end) throw new TimeoutException("condition not met in " + seconds + " s");
         }
 
+        /// <summary>
+        /// Sleeps, then runs two frames: the one under way may have read the pad before the sleep,
+        /// the next reads it after, so a stalled frame can't let a stick or button go unseen.
+        /// </summary>
         public void Wait(int milliseconds)
         {
             Thread.Sleep(milliseconds);
-            Frames(1);
+            Frames(2);
         }
 
-        public void Press(string button)
+        /// <summary>
+        /// Holds a button for at least the given time, then until the game has acted on it: the frame
+        /// under way may miss it, the next reads it at its end and the third acts. It then stays up
+        /// for as many frames, so that the next press is seen as a new one.
+        /// </summary>
+        public void Press(string button, int milliseconds = 0)
         {
-            VirtualPad.Hold(button, 60);
-            Frames(2);
+            VirtualPad.Set(button, true);
+            Thread.Sleep(milliseconds);
+            Frames(3);
+            VirtualPad.Set(button, false);
+            Frames(3);
         }
 
         /// <summary>Holds the left stick for a while; the cursor moves at up to 600 px a second.</summary>
         public void Move(float x, float y, int milliseconds)
         {
             VirtualPad.Stick("Left", x, y);
-            Thread.Sleep(milliseconds);
+            Wait(milliseconds);
             VirtualPad.Stick("Left", 0, 0);
             Frames(2);
         }

@@ -80,13 +80,21 @@ public static class VirtualPad
 
     public static void Hold(string button, int milliseconds)
     {
+        Set(button, true);
+        Thread.Sleep(milliseconds);
+        Set(button, false);
+        Thread.Sleep(50);
+    }
+
+    /// <summary>
+    /// Sets a button down or up; the game reads it when it next pumps SDL's events.
+    /// </summary>
+    public static void Set(string button, bool down)
+    {
         int index = Array.IndexOf(buttons, button);
         if (index < 0)
             throw new ArgumentException("unknown button: " + button);
-        SDL_JoystickSetVirtualButton(joystick, index, 1);
-        Thread.Sleep(milliseconds);
-        SDL_JoystickSetVirtualButton(joystick, index, 0);
-        Thread.Sleep(50);
+        SDL_JoystickSetVirtualButton(joystick, index, (byte)(down ? 1 : 0));
     }
 
     /// <summary>
