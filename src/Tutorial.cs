@@ -119,9 +119,10 @@ namespace BitcoinTycoon
 
         public override void Update(float dt)
         {
-            // handle page navigation
+            // handle page navigation, only while the pages show: not during the drop-in, nor once
+            // the last page is confirmed
 
-            if (Game.Input.IsButtonPressed(Buttons.A) || Game.Input.IsButtonPressed(Buttons.DPadRight))
+            if (button.visible && (Game.Input.IsButtonPressed(Buttons.A) || Game.Input.IsButtonPressed(Buttons.DPadRight)))
             {
                 if (page < Data.tutorial_pages - 1)
                 {
@@ -136,7 +137,7 @@ namespace BitcoinTycoon
                 }
             }              
 
-            if (Game.Input.IsButtonPressed(Buttons.B) || Game.Input.IsButtonPressed(Buttons.Back) || Game.Input.IsButtonPressed(Buttons.DPadLeft))
+            if (button.visible && (Game.Input.IsButtonPressed(Buttons.B) || Game.Input.IsButtonPressed(Buttons.Back) || Game.Input.IsButtonPressed(Buttons.DPadLeft)))
             {
                 // Back on the first page does nothing, so the tutorial cannot be left backwards.
                 if (page > 0) SetPage(page - 1);

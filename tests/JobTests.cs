@@ -69,8 +69,14 @@ namespace BitcoinTycoon.Tests
                 var tutorial = Get<Tutorial>(play.game, "tutorial");
                 var text = Get<Text>(tutorial, "text");
                 var button = Get<Text>(tutorial, "button");
-                play.Until(() => button.visible);
+                var pages = Get<List<Sprite>>(tutorial, "pages");
                 Func<int> page = () => play.Do(() => Get<int>(tutorial, "page"));
+
+                // A press during the drop-in turns no page.
+                play.Press("A");
+                Assert.True(play.Do(() => !button.visible && pages.All(p => !p.visible)));
+                Assert.Equal(-1, page());
+                play.Until(() => button.visible);
 
                 play.Press("B");
                 Assert.Equal(0, page());
@@ -86,10 +92,16 @@ namespace BitcoinTycoon.Tests
                 Assert.Equal(3, page());
                 Assert.Equal(Data.tutorial_strings[3], play.Do(() => text.text.Replace("\r\n", " ").Trim()));
                 Assert.Equal("start", play.Do(() => button.text));
-                Assert.True(play.Do(() => Get<List<Sprite>>(tutorial, "pages")[3].visible));
+                Assert.True(play.Do(() => pages[3].visible));
 
+                // Play starts once: presses during the slide-out neither start it again nor turn a page.
+                int starts = 0;
+                play.Do(() => tutorial.OnStart += () => starts++);
                 play.Press("A");
                 Assert.Equal(GameState.Game, Get<GameState>(play.game, "state"));
+                play.Press("A");
+                play.Press("B");
+                Assert.True(play.Do(() => tutorial.visible && starts == 1 && pages.All(p => !p.visible)));
                 play.Until(() => !tutorial.visible);
                 var ui = Get<UI>(play.game, "ui");
                 var icons = Get<List<Sprite>>(ui, "icons");
