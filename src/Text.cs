@@ -127,11 +127,10 @@ namespace BitcoinTycoon
                     word_width = font.MeasureString(word).X;
                     count += word_width;
 
-                    // A word that contains a line break resets the running width, and is appended
-                    // without a leading space.
+                    // A word that contains a line break resets the running width.
                     if (word.Contains("\r\n")) // \r was used for formatting, however this could change
                     {
-                        text_ += word;
+                        text_ += " " + word;
                         count = 0;
                     }
                     else if (count > wrap_)

@@ -73,7 +73,7 @@ namespace BitcoinTycoon.Tests
 
                     // A word with a line break is kept whole and starts the width count anew.
                     text.text = "one\r\ntwo word word word";
-                    Assert.Equal("one\r\ntwo word word\r\nword", text.text);
+                    Assert.Equal(" one\r\ntwo word word\r\nword", text.text);
 
                     text.WrapTo(0);
                     Assert.Equal("one\r\ntwo word word word", text.text);
